@@ -14,6 +14,9 @@ namespace Common.sftp.connector
     //==================
     public partial class ConfigurationService
     {
+        public ConfigurationService()
+        { }
+
         public ConfigurationService(string aFilePath)
         {
             FilePath = aFilePath;

@@ -3,7 +3,7 @@ using Serilog.Core;
 using System;
 using System.Runtime.CompilerServices;
 using System.Reflection;
-using Common.sftp.connector.Configuration;
+using static Common.sftp.connector.Configuration;
 
 
 namespace Common.sftp.connector;

@@ -93,9 +93,7 @@ namespace Common.sftp.connector
             }
             catch (Exception ex)
             {
-                // Failures are logged without raising the error counter, so a failed test does not
-                // count as a sync error.
-                Logs.Emit(1022, ex, $"Error while testing connection to '{sftpHost}' server {(!string.IsNullOrWhiteSpace(code) ? $"for agency '{code}'" : string.Empty)}.", addErrorCounter: false);
+                Logs.Emit(1022, ex, $"Error while testing connection to '{sftpHost}' server {(!string.IsNullOrWhiteSpace(code) ? $"for agency '{code}'" : string.Empty)}.");
                 return false;
             }
         }
@@ -140,7 +138,7 @@ namespace Common.sftp.connector
             }
             catch (Exception ex)
             {
-                Logs.Emit(1022, ex, $"Error while testing connection to '{sftpHost}' server {(!string.IsNullOrWhiteSpace(code) ? $"for agency '{code}'" : string.Empty)}.", addErrorCounter: false);
+                Logs.Emit(1022, ex, $"Error while testing connection to '{sftpHost}' server {(!string.IsNullOrWhiteSpace(code) ? $"for agency '{code}'" : string.Empty)}.");
                 return false;
             }
         }
