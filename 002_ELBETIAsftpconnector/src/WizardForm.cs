@@ -392,13 +392,13 @@ namespace ELBETIA.sftp.connector
                         // A write test on the input folder is requested only when processed files
                         // are moved out of it.
                         TestDirectoryResult testDirectoryResult = new DirectoryService().TestDirectory(agency.InputFolder, agency.MoveProcessedFiles && chkbMoveUploaded.Checked);
-                        if (testDirectoryResult == TestDirectoryResult.NoAccess)
+                        if (testDirectoryResult == TestDirectoryResult.Error)
                         {
                             lblMessage.Text = "CAD input folder for agency '" + agency.Code + "' seems to have an issue. Please, go back to enter a valid path and review folder does exist and access is granted.";
                             SFtpWizard.FinishButtonEnabled = false;
                             return;
                         }
-                        if (testDirectoryResult == TestDirectoryResult.ReadOnlyAccess)
+                        if (testDirectoryResult == TestDirectoryResult.ReadOnly)
                         {
                             lblMessage.Text = "CAD input folder for agency '" + agency.Code + "' seems to be read-only. Please, go back to enter a valid path and review folder does exist and access is granted.";
                             SFtpWizard.FinishButtonEnabled = false;
@@ -406,14 +406,14 @@ namespace ELBETIA.sftp.connector
                         }
                         if (agency.MoveProcessedFiles && chkbMoveUploaded.Checked)
                         {
-                            testDirectoryResult = new DirectoryService().TestDirectory(agency.ProcessedFilesFolder, testWriteAccess: true);
-                            if (testDirectoryResult == TestDirectoryResult.NoAccess)
+                            testDirectoryResult = new DirectoryService().TestDirectory(agency.ProcessedFilesFolder, reqWriteAccess: true);
+                            if (testDirectoryResult == TestDirectoryResult.Error)
                             {
                                 lblMessage.Text = "The Archive folder for '" + agency.Code + "' seems to have an issue. Please, go back to enter a valid path and review folder does exist and access is granted.";
                                 SFtpWizard.FinishButtonEnabled = false;
                                 return;
                             }
-                            if (testDirectoryResult == TestDirectoryResult.ReadOnlyAccess)
+                            if (testDirectoryResult == TestDirectoryResult.ReadOnly)
                             {
                                 lblMessage.Text = "The Archive folder for agency '" + agency.Code + "' seems to be read-only. Please, go back to enter a valid path and review folder does exist and access is granted.";
                                 SFtpWizard.FinishButtonEnabled = false;
@@ -429,14 +429,14 @@ namespace ELBETIA.sftp.connector
                     {
                         if (chkbAppLogsEnabled.Checked || chkbErrorLogsEnabled.Checked)
                         {
-                            TestDirectoryResult testDirectoryResult2 = new DirectoryService().TestDirectory(txtLocalLogsFolder.Text, testWriteAccess: true);
-                            if (testDirectoryResult2 == TestDirectoryResult.NoAccess)
+                            TestDirectoryResult testDirectoryResult2 = new DirectoryService().TestDirectory(txtLocalLogsFolder.Text, reqWriteAccess: true);
+                            if (testDirectoryResult2 == TestDirectoryResult.Error)
                             {
                                 lblMessage.Text = "Local logs folder seems to have an issue. Please, go back to enter a valid path and review folder does exist and access is granted.";
                                 SFtpWizard.FinishButtonEnabled = false;
                                 return;
                             }
-                            if (testDirectoryResult2 == TestDirectoryResult.ReadOnlyAccess)
+                            if (testDirectoryResult2 == TestDirectoryResult.ReadOnly)
                             {
                                 lblMessage.Text = "Local logs folder seems to be read-only. Please, go back to enter a valid path and review folder does exist and access is granted.";
                                 SFtpWizard.FinishButtonEnabled = false;
@@ -506,13 +506,13 @@ namespace ELBETIA.sftp.connector
                     // This test uses only the stored MoveProcessedFiles value. The page-change
                     // check also requires the check box to be ticked.
                     TestDirectoryResult testDirectoryResult = new DirectoryService().TestDirectory(agency.InputFolder, agency.MoveProcessedFiles);
-                    if (testDirectoryResult == TestDirectoryResult.NoAccess)
+                    if (testDirectoryResult == TestDirectoryResult.Error)
                     {
                         MessageBox.Show(this, "CAD input folder for agency '" + agency.Code + "' seems to have an issue. Please, enter a valid path and review folder does exist and access is granted", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         flag = false;
                         break;
                     }
-                    if (testDirectoryResult == TestDirectoryResult.ReadOnlyAccess)
+                    if (testDirectoryResult == TestDirectoryResult.ReadOnly)
                     {
                         MessageBox.Show(this, "CAD input folder for agency '" + agency.Code + "' seems to be read-only. Please, enter a valid path and review folder does exist and access is granted", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         flag = false;
@@ -520,14 +520,14 @@ namespace ELBETIA.sftp.connector
                     }
                     if (agency.MoveProcessedFiles)
                     {
-                        testDirectoryResult = new DirectoryService().TestDirectory(agency.ProcessedFilesFolder, testWriteAccess: true);
-                        if (testDirectoryResult == TestDirectoryResult.NoAccess)
+                        testDirectoryResult = new DirectoryService().TestDirectory(agency.ProcessedFilesFolder, reqWriteAccess: true);
+                        if (testDirectoryResult == TestDirectoryResult.Error)
                         {
                             MessageBox.Show(this, "The Archive folder for '" + agency.Code + "' seems to have an issue. Please, enter a valid path and review folder does exist and access is granted", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             flag = false;
                             break;
                         }
-                        if (testDirectoryResult == TestDirectoryResult.ReadOnlyAccess)
+                        if (testDirectoryResult == TestDirectoryResult.ReadOnly)
                         {
                             MessageBox.Show(this, "The Archive folder for '" + agency.Code + "' seems to be read-only. Please, enter a valid path and review folder does exist and access is granted", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             flag = false;
@@ -548,13 +548,13 @@ namespace ELBETIA.sftp.connector
                 {
                     if (chkbAppLogsEnabled.Checked || chkbErrorLogsEnabled.Checked)
                     {
-                        TestDirectoryResult testDirectoryResult2 = new DirectoryService().TestDirectory(txtLocalLogsFolder.Text, testWriteAccess: true);
-                        if (testDirectoryResult2 == TestDirectoryResult.NoAccess)
+                        TestDirectoryResult testDirectoryResult2 = new DirectoryService().TestDirectory(txtLocalLogsFolder.Text, reqWriteAccess: true);
+                        if (testDirectoryResult2 == TestDirectoryResult.Error)
                         {
                             MessageBox.Show(this, "Local logs folder seems to have an issue. Please, enter a valid path and review folder does exist and access is granted", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             flag2 = false;
                         }
-                        else if (testDirectoryResult2 == TestDirectoryResult.ReadOnlyAccess)
+                        else if (testDirectoryResult2 == TestDirectoryResult.ReadOnly)
                         {
                             MessageBox.Show(this, "Local logs folder seems to be read-only. Please, enter a valid path and review folder does exist and access is granted", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             flag2 = false;
