@@ -1,6 +1,7 @@
 using Serilog;
 using Serilog.Core;
 using System;
+using System.IO;
 using System.Runtime.CompilerServices;
 using System.Reflection;
 using static Common.sftp.connector.Configuration;
@@ -677,6 +678,77 @@ public class Logs
             // point is never picked up.
             return fLogger;
         }
+    }
+
+    /// <summary>
+    /// Builds the logger that a program publishes under "Logger": the application, error and
+    /// event logs, and the hourly transfer log in the logs-sync temp folder that the service
+    /// uploads, each as the settings say.
+    /// </summary>
+    public static Logger CreateLogger(Configuration aConfig)
+    {
+        // Debug is the floor for every sink; the error and event-log sinks raise their own
+        // minimum level.
+        var logConfiguration = new LoggerConfiguration().MinimumLevel.Debug().Enrich.FromLogContext();
+
+        if (aConfig.LogsEnabled)
+        {
+            if (aConfig.LogsAppEnabled)
+            {
+                // Rolls daily and also when a file reaches 104857600 bytes (100 MB); retention
+                // counts files, so size rollovers use up the day count.
+                logConfiguration.WriteTo.File(
+                    path: Path.Combine(aConfig.LogsPath, "app-.log"),
+                    outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff} [{Level:u3}] {Message:lj} [EventID:{EventID}] {Properties}{NewLine}{Exception}",
+                    fileSizeLimitBytes: 104857600L,
+                    retainedFileCountLimit: aConfig.LogsAppRetainedFileDays,
+                    rollingInterval: RollingInterval.Day,
+                    shared: true,
+                    flushToDiskInterval: TimeSpan.FromSeconds(1)
+                );
+            }
+
+            if (aConfig.LogsErrorsEnabled)
+            {
+                // Has no size limit, so an error log file only rolls over by day.
+                logConfiguration.WriteTo.File(
+                    path: Path.Combine(aConfig.LogsPath, "errors-.log"),
+                    restrictedToMinimumLevel: Serilog.Events.LogEventLevel.Error,
+                    outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff} [{Level:u3}] {Message:lj} [EventID:{EventID}] {Properties}{NewLine}{Exception}",
+                    retainedFileCountLimit: aConfig.LogsErrorsRetainedFileDays,
+                    rollingInterval: RollingInterval.Day,
+                    shared: true,
+                    flushToDiskInterval: TimeSpan.FromSeconds(1)
+                );
+            }
+
+            if (aConfig.LogsEventLogEnabled)
+            {
+                logConfiguration.WriteTo.CustomEventLog(
+                    source: "Contoso SFTP Connector",
+                    logName: "Application",
+                    autoCreateSource: true,
+                    outputTemplate: "{Message:lj}{NewLine}{Properties}{NewLine}{Exception}",
+                    restrictedToMinimumLevel: Serilog.Events.LogEventLevel.Information);
+            }
+
+            if (aConfig.LogsSyncEnabled)
+            {
+                // Rolls every hour and keeps 24 files, about one day of transfer logs unless
+                // size rollovers add files.
+                logConfiguration.WriteTo.File(
+                    path: Path.Combine(aConfig.LogsSyncTempFolder, "sftp-.log"),
+                    outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff} [{Level:u3}] {Message:lj} [EventID:{EventID}] {Properties}{NewLine}{Exception}",
+                    fileSizeLimitBytes: 104857600L,
+                    retainedFileCountLimit: 24,
+                    rollingInterval: RollingInterval.Hour,
+                    shared: true,
+                    flushToDiskInterval: TimeSpan.FromSeconds(1)
+                );
+            }
+        }
+
+        return logConfiguration.CreateLogger();
     }
 
     /// <inheritdoc cref="LogError(int, Exception, string?, bool, string, string, int)" />
