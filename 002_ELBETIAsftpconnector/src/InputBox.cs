@@ -17,11 +17,12 @@ namespace ELBETIA.sftp.connector
         {
             using (var form = new Form())
             {
-                var label = new Label { Text = aLabel, AutoSize = true, Location = new Point(12, 18) };
-                var textBox = new TextBox { Name = "txtValue", Text = aValue, Location = new Point(100, 15), Size = new Size(230, 20) };
-                var errorLabel = new Label { Name = "lblError", ForeColor = Color.Red, AutoSize = true, Location = new Point(12, 55) };
-                var okButton = new Button { Name = "btnOK", Text = "OK", Location = new Point(174, 80), Size = new Size(75, 23) };
-                var cancelButton = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(255, 80), Size = new Size(75, 23) };
+                var prompt = new Label { Text = aPrompt, AutoSize = true, Location = new Point(12, 12) };
+                var label = new Label { Text = aLabel, AutoSize = true, Location = new Point(12, 43) };
+                var textBox = new TextBox { Name = "txtValue", Text = aValue, Location = new Point(100, 40), Size = new Size(230, 20) };
+                var errorLabel = new Label { Name = "lblError", ForeColor = Color.Red, AutoSize = true, Location = new Point(12, 70) };
+                var okButton = new Button { Name = "btnOK", Text = "OK", Location = new Point(174, 95), Size = new Size(75, 23) };
+                var cancelButton = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(255, 95), Size = new Size(75, 23) };
 
                 okButton.Click += (sender, e) =>
                 {
@@ -34,12 +35,12 @@ namespace ELBETIA.sftp.connector
                 };
 
                 form.Text = aPrompt;
-                form.ClientSize = new Size(342, 115);
+                form.ClientSize = new Size(342, 130);
                 form.FormBorderStyle = FormBorderStyle.FixedDialog;
-                form.StartPosition = FormStartPosition.CenterParent;
+                form.StartPosition = FormStartPosition.CenterScreen;
                 form.MinimizeBox = false;
                 form.MaximizeBox = false;
-                form.Controls.AddRange(new Control[] { label, textBox, errorLabel, okButton, cancelButton });
+                form.Controls.AddRange(new Control[] { prompt, label, textBox, errorLabel, okButton, cancelButton });
                 form.AcceptButton = okButton;
                 form.CancelButton = cancelButton;
 
