@@ -69,11 +69,12 @@ namespace Topshelf
             }
             Console.WriteLine($"{ServiceName}: started; commands: stop, pause, continue, shutdown.");
 
-            Console.CancelKeyPress += (sender, e) =>
+            void Stop()
             {
                 fStop(this);
                 Console.WriteLine($"{ServiceName}: stopped.");
-            };
+            }
+            Console.CancelKeyPress += (sender, e) => Stop();
 
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -81,8 +82,7 @@ namespace Topshelf
                 switch (line.Trim().ToLowerInvariant())
                 {
                     case "stop":
-                        fStop(this);
-                        Console.WriteLine($"{ServiceName}: stopped.");
+                        Stop();
                         return;
                     case "shutdown" when fShutdownEnabled:
                         fShutdown(this);
@@ -99,8 +99,7 @@ namespace Topshelf
                         break;
                 }
             }
-            fStop(this);
-            Console.WriteLine($"{ServiceName}: stopped.");
+            Stop();
         }
     }
 
