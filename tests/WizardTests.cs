@@ -49,6 +49,7 @@ namespace SftpConnector.Tests
                 var agencies = wizard.Get<ListBox>("lbAgencies");
                 var host = wizard.Get<TextBox>("txtSFtpHost");
                 Assert.False(wizard.Get<Button>("btnDelete").Enabled);
+                host.Text = "hostA1";
 
                 var errors = WizardDriver.WithDialog(() => wizard.Click("btnAdd"), box => AnswerInputBox(box, "", "a1", "B2"));
                 Assert.Equal("Agency Code cannot be empty|Agency Code in use|", errors);
@@ -58,7 +59,7 @@ namespace SftpConnector.Tests
                 host.Text = "hostB";
 
                 agencies.SelectedIndex = 0;
-                Assert.Equal("hostA", host.Text);
+                Assert.Equal("hostA1", host.Text);
                 agencies.SelectedIndex = 1;
                 Assert.Equal("hostB", host.Text);
 
@@ -72,7 +73,7 @@ namespace SftpConnector.Tests
                 var asked = WizardDriver.WithDialog(() => wizard.Click("btnDelete"), box => WizardDriver.AnswerMessageBox(box, DialogResult.Yes));
                 Assert.StartsWith("Confirm", asked);
                 Assert.Equal(new[] { "A1" }, agencies.Items.Cast<string>());
-                Assert.Equal("hostA", host.Text);
+                Assert.Equal("hostA1", host.Text);
                 Assert.False(wizard.Get<Button>("btnDelete").Enabled);
             });
         }

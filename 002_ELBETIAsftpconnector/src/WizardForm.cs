@@ -832,6 +832,7 @@ namespace ELBETIA.sftp.connector
             // case-insensitively.
             if (InputBox.Show("Enter the code / name for the new agency", "Code / name:", ref text, AgencyCode_Validation) == DialogResult.OK)
             {
+                SaveAgencyConfig(CurrentAgencyIndex);
                 Program.Config.Agencies.Add(new AgencyConfiguration
                 {
                     Code = text
