@@ -57,6 +57,9 @@ namespace SftpConnector.Tests
             using (var service = new ServiceDriver(folder))
             {
                 ServiceDriver.WaitFor(() => File.Exists(Path.Combine(remoteOnDisk, "a.txt")), 30);
+                // The pass records the upload in its state file only after the file is on the server.
+                var state = Path.Combine(folder, "sftp-connector.state");
+                ServiceDriver.WaitFor(() => File.Exists(state) && File.ReadAllText(state).Contains(Path.Combine(input, "a.txt")), 30);
                 service.Stop();
             }
             File.Delete(Path.Combine(remoteOnDisk, "a.txt"));
@@ -67,8 +70,7 @@ namespace SftpConnector.Tests
                 Assert.False(File.Exists(Path.Combine(remoteOnDisk, "a.txt")));
 
                 File.WriteAllText(Path.Combine(input, "a.txt"), "two");
-                ServiceDriver.WaitFor(() => File.Exists(Path.Combine(remoteOnDisk, "a.txt")), 30);
-                Assert.Equal("two", File.ReadAllText(Path.Combine(remoteOnDisk, "a.txt")));
+                ServiceDriver.WaitFor(() => File.Exists(Path.Combine(remoteOnDisk, "a.txt")) && File.ReadAllText(Path.Combine(remoteOnDisk, "a.txt")) == "two", 30);
                 service.Stop();
             }
         }
@@ -119,8 +121,8 @@ namespace SftpConnector.Tests
             var ini = $"sync.frequency = 1\nlogs.path = {Path.Combine(input, "..", "logs")}\n{logsSync}[AGENCY:{code}]\ninput.folder = {input}\n";
             using (var service = new ServiceDriver(ServiceDriver.NewServiceFolder(ini)))
             {
-                ServiceDriver.WaitFor(() => Directory.GetFiles(remoteOnDisk, "sftp-*.log").Length == 1, 90);
-                Assert.Contains("Start command received", File.ReadAllText(Directory.GetFiles(remoteOnDisk, "sftp-*.log")[0]));
+                ServiceDriver.WaitFor(() => Directory.GetFiles(remoteOnDisk, "sftp-*.log").Length == 1 &&
+                    File.ReadAllText(Directory.GetFiles(remoteOnDisk, "sftp-*.log")[0]).Contains("Start command received"), 90);
                 service.Stop();
             }
         }
