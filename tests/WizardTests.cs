@@ -82,7 +82,8 @@ namespace SftpConnector.Tests
         public void Checks_on_the_last_page_gate_Finish_which_saves_the_ini()
         {
             var input = TestServer.NewFolder();
-            WizardDriver.Run(AgencyIni("A1", "wrong", input), wizard =>
+            var archive = Path.Combine(input, "archive");
+            WizardDriver.Run(AgencyIni("A1", "wrong", input) + AgencyIni("B2", TestServer.Password, input) + $"move.processed.files = True\nprocessed.files.folder = {archive}\n", wizard =>
             {
                 var message = wizard.Get<Label>("lblMessage");
                 wizard.Next();
@@ -104,6 +105,12 @@ namespace SftpConnector.Tests
                 wizard.Get<TextBox>("txtCADInputFolder").Text = input;
                 wizard.Next();
                 wizard.Next();
+                Assert.StartsWith("The Archive folder for 'B2' seems to have an issue", message.Text);
+                Assert.False(wizard.WizardButton("btnFinish").Enabled);
+
+                Directory.CreateDirectory(archive);
+                wizard.Back();
+                wizard.Next();
                 Assert.StartsWith("This configuration seems to be perfect", message.Text);
                 Assert.True(wizard.WizardButton("btnFinish").Enabled);
 
@@ -113,7 +120,8 @@ namespace SftpConnector.Tests
                 Assert.DoesNotContain(TestServer.Password, text);
                 var saved = new ConfigurationService(WizardDriver.IniPath).Load();
                 Assert.False(saved.Disabled);
-                var agency = Assert.Single(saved.Agencies);
+                Assert.Equal(2, saved.Agencies.Count);
+                var agency = saved.Agencies[0];
                 Assert.Equal(("A1", input, TestServer.Password), (agency.Code, agency.InputFolder, new CryptoService().DecryptPassword(agency.SFtpPassword)));
             });
         }

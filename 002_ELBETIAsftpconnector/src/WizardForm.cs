@@ -391,7 +391,7 @@ namespace ELBETIA.sftp.connector
                         }
                         // A write test on the input folder is requested only when processed files
                         // are moved out of it.
-                        TestDirectoryResult testDirectoryResult = new DirectoryService().TestDirectory(agency.InputFolder, agency.MoveProcessedFiles && chkbMoveUploaded.Checked);
+                        TestDirectoryResult testDirectoryResult = new DirectoryService().TestDirectory(agency.InputFolder, agency.MoveProcessedFiles);
                         if (testDirectoryResult == TestDirectoryResult.Error)
                         {
                             lblMessage.Text = "CAD input folder for agency '" + agency.Code + "' seems to have an issue. Please, go back to enter a valid path and review folder does exist and access is granted.";
@@ -404,7 +404,7 @@ namespace ELBETIA.sftp.connector
                             SFtpWizard.FinishButtonEnabled = false;
                             return;
                         }
-                        if (agency.MoveProcessedFiles && chkbMoveUploaded.Checked)
+                        if (agency.MoveProcessedFiles)
                         {
                             testDirectoryResult = new DirectoryService().TestDirectory(agency.ProcessedFilesFolder, reqWriteAccess: true);
                             if (testDirectoryResult == TestDirectoryResult.Error)
