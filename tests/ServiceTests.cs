@@ -53,13 +53,17 @@ namespace SftpConnector.Tests
             var (remote, remoteOnDisk) = ServiceDriver.NewRemoteFolder();
             var input = TestServer.NewFolder();
             var folder = ServiceDriver.NewServiceFolder(Ini(NewCode(), remote, input));
-            File.WriteAllText(Path.Combine(input, "a.txt"), "one");
+            // A new agency starts from the time of its first start, so what was there before is not sent.
+            File.WriteAllText(Path.Combine(input, "old.txt"), "old");
+            File.SetLastWriteTimeUtc(Path.Combine(input, "old.txt"), DateTime.UtcNow.AddMinutes(-1));
             using (var service = new ServiceDriver(folder))
             {
+                File.WriteAllText(Path.Combine(input, "a.txt"), "one");
                 ServiceDriver.WaitFor(() => File.Exists(Path.Combine(remoteOnDisk, "a.txt")), 30);
                 // The pass records the upload in its state file only after the file is on the server.
                 var state = Path.Combine(folder, "sftp-connector.state");
                 ServiceDriver.WaitFor(() => File.Exists(state) && File.ReadAllText(state).Contains(Path.Combine(input, "a.txt")), 30);
+                Assert.False(File.Exists(Path.Combine(remoteOnDisk, "old.txt")));
                 service.Stop();
             }
             File.Delete(Path.Combine(remoteOnDisk, "a.txt"));

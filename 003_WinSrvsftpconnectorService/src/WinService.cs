@@ -1118,9 +1118,8 @@ namespace WinSrv.sftp.connector.Service
         {
             try
             {
-                // A missing registry key yields DateTime.MinValue, which is non-null, so the
-                // constructor keeps MinValue rather than seeding "now"; only an exception yields
-                // null.
+                // A missing registry key or value yields null, so the constructor seeds "now" for
+                // a new agency.
                 using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\ELBETIA\Connectors\Incidents"))
                 {
                     if (key != null)
@@ -1130,21 +1129,21 @@ namespace WinSrv.sftp.connector.Service
                         object SavedLastUpdateDate = key.GetValue($"LastUpdateDate__{aCode}");
                         // The value is stored with the "U" universal full format, so it
                         // round-trips only at whole-second precision; any stored value that fails
-                        // to parse also falls back to MinValue.
+                        // to parse also yields null.
                         if (SavedLastUpdateDate != null && DateTime.TryParseExact(SavedLastUpdateDate.ToString(), "U", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal, out LastUpdateDate))
                         {
                             return LastUpdateDate.ToUniversalTime();
                         }
                     }
 
-                    return DateTime.MinValue;
+                    return null;
                 }
             }
             catch (Exception exception)
             {
                 Logs.Emit(5002, exception);
             }
-			// Null is reached only when reading the registry throws, and callers then treat the
+			// Null is also reached when reading the registry throws, and callers then treat the
 			// agency as new and start from the current time.
 			return null;
         }
