@@ -342,7 +342,7 @@ public static class SftpEventId
     /// <summary>
     /// Configuration save error.
     /// </summary>
-    public const int ConfigurationSaveError = 5002;
+    public const int ConfigurationSaveError = 5003;
 
     /// <summary>
     /// Temporary files cleanup.
@@ -650,27 +650,29 @@ public class Logs
     /// </summary>
     public static Logger Logger
     {
-        // The check and the assignments below are not done under fSync. Concurrent first calls may
-        // each build a logger, and the last one assigned wins.
+        // The assignments below are done under fSync, so concurrent first calls build one logger.
         get
         {
-            // The inner null check repeats this one, so the AppDomain lookup runs on every call
-            // until a logger has been found or built.
+            // The inner null check repeats this one under the lock, so the AppDomain lookup runs
+            // on every call until a logger has been found or built.
             if (fLogger == null)
             {
-                // Check if the logger is provided by the dll consumer
-                if (fLogger == null)
+                lock (fSync)
                 {
-                    // Try to get a global logger if provided via AppDomain
-                    fLogger = AppDomain.CurrentDomain.GetData("Logger") as Logger;
-                }
+                    // Check if the logger is provided by the dll consumer
+                    if (fLogger == null)
+                    {
+                        // Try to get a global logger if provided via AppDomain
+                        fLogger = AppDomain.CurrentDomain.GetData("Logger") as Logger;
+                    }
 
-                // The fallback has no sinks configured, so every entry written through it is
-                // discarded.
-                if (fLogger == null)
-                {
-                    // If not set, initialize a default logger
-                    fLogger = new LoggerConfiguration().CreateLogger();
+                    // The fallback has no sinks configured, so every entry written through it is
+                    // discarded.
+                    if (fLogger == null)
+                    {
+                        // If not set, initialize a default logger
+                        fLogger = new LoggerConfiguration().CreateLogger();
+                    }
                 }
             }
 
@@ -904,10 +906,8 @@ public class Logs
     /// </summary>
     private static string GetCategoryFromEventId(int eventId)
     {
-        // The ranges run in blocks of a thousand. The 7000 and 8000 blocks use an exclusive upper
-        // bound, so 7999 and 8999 fall through to "Other", as does any ID below 1000 or from 9000
-        // up. ConfigurationLoadError and ConfigurationSaveError share 5002, so the two cannot be
-        // told apart in the log.
+        // The ranges run in blocks of a thousand. Any ID below 1000 or from 9000 up falls through
+        // to "Other".
         return eventId switch
         {
             >= 1000 and <= 1999 => "Connection",
@@ -916,8 +916,8 @@ public class Logs
             >= 4000 and <= 4999 => "Error",
             >= 5000 and <= 5999 => "Maintenance",
             >= 6000 and <= 6999 => "LocalFileManagement",
-            >= 7000 and < 7999 => "Service",
-            >= 8000 and < 8999 => "General",
+            >= 7000 and <= 7999 => "Service",
+            >= 8000 and <= 8999 => "General",
             _ => "Other"
         };
     }

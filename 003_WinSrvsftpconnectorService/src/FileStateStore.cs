@@ -75,7 +75,7 @@ namespace WinSrv.sftp.connector.Service
             }
             catch (Exception exception)
             {
-                Logs.Emit(5002, exception, $"Error while writing the state file '{fPath}'.");
+                Logs.Emit(5003, exception, $"Error while writing the state file '{fPath}'.");
             }
         }
     }

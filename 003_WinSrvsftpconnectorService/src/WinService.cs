@@ -1155,7 +1155,7 @@ namespace WinSrv.sftp.connector.Service
             }
             catch (Exception exception)
             {
-                Logs.Emit(5002, exception);
+                Logs.Emit(5003, exception);
             }
         }
         public bool Start(HostControl hostControl)
