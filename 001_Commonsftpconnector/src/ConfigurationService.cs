@@ -151,6 +151,9 @@ namespace Common.sftp.connector
                     bool _LogsEnabled;
                     if (_Data.Global.ContainsKey(CONFIG_LOGS_ENABLED) && bool.TryParse(_Data.Global[CONFIG_LOGS_ENABLED], out _LogsEnabled))
                         _Config.LogsEnabled = _LogsEnabled;
+                    // With logging off, a sub-log whose key is left out is off too.
+                    if (!_Config.LogsEnabled)
+                        _Config.LogsEventLogEnabled = _Config.LogsAppEnabled = _Config.LogsErrorsEnabled = false;
 
                     // Kept as given, with no check that the path exists or is non-empty.
                     if (_Data.Global.ContainsKey(CONFIG_LOGS_PATH))
