@@ -58,7 +58,7 @@ namespace Common.sftp.connector
             }
             catch (Exception ex)
             {
-                Logs.Emit(4999, ex, false);
+                Logs.Emit(SftpEventId.CriticalError, ex, false);
             }
 
             return null;
@@ -89,7 +89,7 @@ namespace Common.sftp.connector
             catch (Exception ex)
             {
 
-                Logs.Emit(4999, ex, false);
+                Logs.Emit(SftpEventId.CriticalError, ex, false);
             }
 
             return null;
@@ -177,7 +177,7 @@ namespace Common.sftp.connector
                 }
                 catch (Exception ex)
                 {
-                    Logs.Emit(4999, ex, false);
+                    Logs.Emit(SftpEventId.CriticalError, ex, false);
                 }
             }
 
@@ -247,11 +247,11 @@ namespace Common.sftp.connector
                 {
                     // A wrong key usually shows up as a padding error here; it is logged and an
                     // empty string is returned.
-                    Logs.Emit(4999, new Exception("Decryption failed - invalid key or corrupted data", ex), false);
+                    Logs.Emit(SftpEventId.CriticalError, new Exception("Decryption failed - invalid key or corrupted data", ex), false);
                 }
                 catch (Exception ex)
                 {
-                    Logs.Emit(4999, ex, false);
+                    Logs.Emit(SftpEventId.CriticalError, ex, false);
                 }
             }
 

@@ -21,7 +21,7 @@ namespace Common.sftp.connector
             }
             catch (Exception ex)
             {
-                Logs.Emit(4999, ex, false);
+                Logs.Emit(SftpEventId.CriticalError, ex, false);
                 throw;
             }
 
@@ -39,7 +39,7 @@ namespace Common.sftp.connector
             }
             catch (Exception ex)
             {
-                Logs.Emit(4999, ex, false);
+                Logs.Emit(SftpEventId.CriticalError, ex, false);
                 throw;
             }
 
@@ -59,7 +59,7 @@ namespace Common.sftp.connector
             }
             catch (Exception ex)
             {
-                Logs.Emit(4999, ex, false);
+                Logs.Emit(SftpEventId.CriticalError, ex, false);
                 throw;
             }
 
@@ -76,7 +76,7 @@ namespace Common.sftp.connector
             }
             catch (Exception ex)
             {
-                Logs.Emit(4999, ex, false);
+                Logs.Emit(SftpEventId.CriticalError, ex, false);
                 throw;
             }
 

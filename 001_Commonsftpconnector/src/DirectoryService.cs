@@ -92,7 +92,7 @@ public class DirectoryService
         {
             // A listing failure is logged and gives an empty sequence, so the caller cannot tell
             // it apart from an empty or missing folder.
-            Logs.Emit((int)SftpEventId.RemoteFileListError, e, $"Error retrieving file list from '{aSourceFolder}' folder");
+            Logs.Emit(SftpEventId.RemoteFileListError, e, $"Error retrieving file list from '{aSourceFolder}' folder");
             return Enumerable.Empty<FileInfo>();
         }
     }
@@ -124,7 +124,7 @@ public class DirectoryService
         }
         catch (Exception e)
         {
-            Logs.Emit((int)SftpEventId.RemoteFileListError, e, $"Error retrieving file list from '{aSourceFolder}' folder");
+            Logs.Emit(SftpEventId.RemoteFileListError, e, $"Error retrieving file list from '{aSourceFolder}' folder");
             return Enumerable.Empty<FileInfo>();
         }
     }
@@ -141,19 +141,16 @@ public class DirectoryService
         try
         {
             // Log start moving file
-            Logs.LogInfo(6023, $"Moving '{aFile.FullName}' file to '{aTargetFolder}' folder.");
+            Logs.LogInfo(SftpEventId.FileMovingToFolder, $"Moving '{aFile.FullName}' file to '{aTargetFolder}' folder.");
 
             // Check if target folder exists, if not, create it
             if (!Directory.Exists(aTargetFolder))
             {
                 // Log target folder not found and create it
-                Logs.Emit((int)SftpEventId.FolderDoesNotExist, $"Target folder '{aTargetFolder}' does not exist. Trying to create the target folder.");
+                Logs.Emit(SftpEventId.FolderDoesNotExist, $"Target folder '{aTargetFolder}' does not exist. Trying to create the target folder.");
                 // CreateDirectory also creates any missing parent folders.
                 Directory.CreateDirectory(aTargetFolder);
-                // The event IDs 6132, 6023, 6030 and 6022 are written as literals. They match
-                // FolderCreated, FileMovingToFolder, FileRenamedDuplicate and FileMovedToArchive
-                // in SftpEventId.
-                Logs.LogInfo(6132, $"'{aTargetFolder}' folder created successfully.");
+                Logs.LogInfo(SftpEventId.FolderCreated, $"'{aTargetFolder}' folder created successfully.");
             }
 
             // Check if file already exists in target folder
@@ -163,7 +160,7 @@ public class DirectoryService
             if (File.Exists(lDestinationPath))
             {
                 // Log file already exists in target folder
-                Logs.LogWarning((int)SftpEventId.LocalFileExists, $"'{aFile.Name}' file exists in '{aTargetFolder}' folder.");
+                Logs.LogWarning(SftpEventId.LocalFileExists, $"'{aFile.Name}' file exists in '{aTargetFolder}' folder.");
 
                 // Rename currently file movind adding timestamp to it
                 var lExtension = Path.GetExtension(lDestinationPath);
@@ -179,20 +176,20 @@ public class DirectoryService
                 File.Move(lDestinationPath, lNewPath);
 
                 // Log file renamed in target folder
-                Logs.LogInfo(6030, $"'{aFile.Name}' file renamed to '{lNewName}' in '{aTargetFolder}' folder.");
+                Logs.LogInfo(SftpEventId.FileRenamedDuplicate, $"'{aFile.Name}' file renamed to '{lNewName}' in '{aTargetFolder}' folder.");
             }
 
             // The source file keeps its original name at the destination.
             File.Move(aFile.FullName, lDestinationPath);
 
             // Log end moving file
-            Logs.LogInfo(6022, $"'{aFile.Name}' file moved successfully to '{aTargetFolder}' folder.");
+            Logs.LogInfo(SftpEventId.FileMovedToArchive, $"'{aFile.Name}' file moved successfully to '{aTargetFolder}' folder.");
         }
         catch (Exception e)
         {
             // aFile.Name is read here, so a null aFile throws a NullReferenceException out of the
             // catch block.
-            Logs.Emit((int)SftpEventId.LocalFileErrorMoving, e, $"Error while attempting to move '{aFile.Name}' file to '{aTargetFolder}' folder.");
+            Logs.Emit(SftpEventId.LocalFileErrorMoving, e, $"Error while attempting to move '{aFile.Name}' file to '{aTargetFolder}' folder.");
         }
     }
 

@@ -93,7 +93,7 @@ namespace Common.sftp.connector
             }
             catch (Exception ex)
             {
-                Logs.Emit(1022, ex, $"Error while testing connection to '{sftpHost}' server {(!string.IsNullOrWhiteSpace(code) ? $"for agency '{code}'" : string.Empty)}.");
+                Logs.Emit(SftpEventId.ConnectionError, ex, $"Error while testing connection to '{sftpHost}' server {(!string.IsNullOrWhiteSpace(code) ? $"for agency '{code}'" : string.Empty)}.");
                 return false;
             }
         }
@@ -138,7 +138,7 @@ namespace Common.sftp.connector
             }
             catch (Exception ex)
             {
-                Logs.Emit(1022, ex, $"Error while testing connection to '{sftpHost}' server {(!string.IsNullOrWhiteSpace(code) ? $"for agency '{code}'" : string.Empty)}.");
+                Logs.Emit(SftpEventId.ConnectionError, ex, $"Error while testing connection to '{sftpHost}' server {(!string.IsNullOrWhiteSpace(code) ? $"for agency '{code}'" : string.Empty)}.");
                 return false;
             }
         }
@@ -190,13 +190,13 @@ namespace Common.sftp.connector
                 }
                 else
                 {
-                    Logs.Emit(1022, $"Unsupported logon type '{aAgencyConfig.SFtpLogonType}' for '{aAgencyConfig.SFtpHost}' server and agency '{aAgencyConfig.Code}'.");
+                    Logs.Emit(SftpEventId.ConnectionError, $"Unsupported logon type '{aAgencyConfig.SFtpLogonType}' for '{aAgencyConfig.SFtpHost}' server and agency '{aAgencyConfig.Code}'.");
                     return false;
                 }
 
                 if (client == null)
                 {
-                    Logs.Emit(1022, $"Failed to create SFTP client for '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
+                    Logs.Emit(SftpEventId.ConnectionError, $"Failed to create SFTP client for '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
                     return false;
                 }
 
@@ -217,7 +217,7 @@ namespace Common.sftp.connector
             }
             catch (Exception ex)
             {
-                Logs.Emit(1022, ex, $"Error while connecting to '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
+                Logs.Emit(SftpEventId.ConnectionError, ex, $"Error while connecting to '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
                 return false;
             }
         }
@@ -242,7 +242,7 @@ namespace Common.sftp.connector
             }
             catch (Exception ex)
             {
-                Logs.Emit(1023, ex, $"Error while attempting to disconnect from '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
+                Logs.Emit(SftpEventId.DisconnectionError, ex, $"Error while attempting to disconnect from '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
             }
         }
 
@@ -263,10 +263,10 @@ namespace Common.sftp.connector
 
                     if (sftp == null || !sftp.IsConnected)
                     {
-                        Logs.LogWarning(1030, $"Existing SFTP connection to '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}' was lost or closed. Trying to open new SFTP connection.");
+                        Logs.LogWarning(SftpEventId.ReconnectionAttempt, $"Existing SFTP connection to '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}' was lost or closed. Trying to open new SFTP connection.");
                         if (Connect(aAgencyConfig))
                         {
-                            Logs.LogInfo(1001, $"A new SFTP connection to '{aAgencyConfig.SFtpHost}' server was successfully opened for agency '{aAgencyConfig.Code}'.");
+                            Logs.LogInfo(SftpEventId.ConnectionEstablished, $"A new SFTP connection to '{aAgencyConfig.SFtpHost}' server was successfully opened for agency '{aAgencyConfig.Code}'.");
                         }
                         // If Connect returned false before it stored a client, this lookup throws
                         // KeyNotFoundException. The outer catch then turns that into an empty
@@ -276,10 +276,10 @@ namespace Common.sftp.connector
                 }
                 else
                 {
-                    Logs.LogInfo(1000, $"Trying to open new SFTP connection to '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
+                    Logs.LogInfo(SftpEventId.ConnectionAttempt, $"Trying to open new SFTP connection to '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
                     if (Connect(aAgencyConfig))
                     {
-                        Logs.LogInfo(1001, $"A new SFTP connection to '{aAgencyConfig.SFtpHost}' server was successfully opened for agency '{aAgencyConfig.Code}'.");
+                        Logs.LogInfo(SftpEventId.ConnectionEstablished, $"A new SFTP connection to '{aAgencyConfig.SFtpHost}' server was successfully opened for agency '{aAgencyConfig.Code}'.");
                     }
                     sftp = Sftp[aAgencyConfig.Code];
                 }
@@ -295,11 +295,11 @@ namespace Common.sftp.connector
                         .ToList();
                 }
 
-                Logs.Emit(1022, $"'{aAgencyConfig.SFtpUsername}' client for agency '{aAgencyConfig.Code}' not connected to '{aAgencyConfig.SFtpHost}' server.");
+                Logs.Emit(SftpEventId.ConnectionError, $"'{aAgencyConfig.SFtpUsername}' client for agency '{aAgencyConfig.Code}' not connected to '{aAgencyConfig.SFtpHost}' server.");
             }
             catch (Exception ex)
             {
-                Logs.Emit(3050, ex, $"Error while retrieving file list from '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
+                Logs.Emit(SftpEventId.RemoteFileListError, ex, $"Error while retrieving file list from '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
             }
 
             return Enumerable.Empty<string>();
@@ -321,15 +321,15 @@ namespace Common.sftp.connector
                 if (sftp == null || !sftp.IsConnected)
                 {
                     // When isLogFile is set, the agency code is left out of every message.
-                    Logs.LogWarning(1030, $"Existing SFTP connection to '{aAgencyConfig.SFtpHost}' server {(!isLogFile ? $"for agency '{aAgencyConfig.Code}' " : string.Empty)}was lost or closed. Trying to open new sFTP connection.");
+                    Logs.LogWarning(SftpEventId.ReconnectionAttempt, $"Existing SFTP connection to '{aAgencyConfig.SFtpHost}' server {(!isLogFile ? $"for agency '{aAgencyConfig.Code}' " : string.Empty)}was lost or closed. Trying to open new sFTP connection.");
 
                     if (Connect(aAgencyConfig))
                     {
-                        Logs.LogInfo(1001, $"A new SFTP connection to '{aAgencyConfig.SFtpHost}' server was successfully opened{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
+                        Logs.LogInfo(SftpEventId.ConnectionEstablished, $"A new SFTP connection to '{aAgencyConfig.SFtpHost}' server was successfully opened{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
                     }
                     else
                     {
-                        Logs.Emit(1022, $"Error while connecting to '{aAgencyConfig.SFtpHost}' server{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
+                        Logs.Emit(SftpEventId.ConnectionError, $"Error while connecting to '{aAgencyConfig.SFtpHost}' server{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
                         return false;
                     }
 
@@ -338,14 +338,14 @@ namespace Common.sftp.connector
             }
             else
             {
-                Logs.LogInfo(1000, $"Trying to open new SFTP connection to '{aAgencyConfig.SFtpHost}' server{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
+                Logs.LogInfo(SftpEventId.ConnectionAttempt, $"Trying to open new SFTP connection to '{aAgencyConfig.SFtpHost}' server{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
                 if (Connect(aAgencyConfig))
                 {
-                    Logs.LogInfo(1001, $"A new SFTP connection to '{aAgencyConfig.SFtpHost}' server was successfully opened{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
+                    Logs.LogInfo(SftpEventId.ConnectionEstablished, $"A new SFTP connection to '{aAgencyConfig.SFtpHost}' server was successfully opened{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
                 }
                 else
                 {
-                    Logs.Emit(1022, $"Error while connecting to '{aAgencyConfig.SFtpHost}' server{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
+                    Logs.Emit(SftpEventId.ConnectionError, $"Error while connecting to '{aAgencyConfig.SFtpHost}' server{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
                     return false;
                 }
 
@@ -354,7 +354,7 @@ namespace Common.sftp.connector
 
             if (sftp.IsConnected)
             {
-                Logs.LogInfo(2000, $"Uploading '{aFile.Name}' file to '{aAgencyConfig.SFtpHost}' server{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
+                Logs.LogInfo(SftpEventId.FileUploadStarted, $"Uploading '{aFile.Name}' file to '{aAgencyConfig.SFtpHost}' server{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
 
                 var tempFile = string.Empty;
 
@@ -376,7 +376,7 @@ namespace Common.sftp.connector
 
                     if (!copySuccess)
                     {
-                        Logs.Emit(2003, $"Could not create consistent copy of '{aFile.Name}'");
+                        Logs.Emit(SftpEventId.FileUploadError, $"Could not create consistent copy of '{aFile.Name}'");
                         return false;
                     }
 
@@ -385,19 +385,19 @@ namespace Common.sftp.connector
                     {
                         if (stream == null)
                         {
-                            Logs.Emit(2003, $"Failed to open file stream for '{aFile.Name}' file{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
+                            Logs.Emit(SftpEventId.FileUploadError, $"Failed to open file stream for '{aFile.Name}' file{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
                             return false;
                         }
 
                         sftp.UploadFile(stream, $"{aAgencyConfig.SFtpFolder.TrimEnd('/')}/{aFile.Name}");
 
-                        Logs.LogInfo(2001, $"'{aFile.Name}' file uploaded successfully to '{aAgencyConfig.SFtpHost}' server{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
+                        Logs.LogInfo(SftpEventId.FileUploadCompleted, $"'{aFile.Name}' file uploaded successfully to '{aAgencyConfig.SFtpHost}' server{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
                         return true;
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logs.Emit(2003, ex, $"Error while uploading '{aFile.Name}' file to '{aAgencyConfig.SFtpHost}' server{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
+                    Logs.Emit(SftpEventId.FileUploadError, ex, $"Error while uploading '{aFile.Name}' file to '{aAgencyConfig.SFtpHost}' server{(!isLogFile ? $" for agency '{aAgencyConfig.Code}'" : string.Empty)}.");
                     return false;
                 }
                 finally
@@ -410,7 +410,7 @@ namespace Common.sftp.connector
                 }
             }
 
-            Logs.Emit(1022, $"'{aAgencyConfig.SFtpUsername}' client {(!isLogFile ? $"for agency '{aAgencyConfig.Code}' " : string.Empty)}not connected to '{aAgencyConfig.SFtpHost}' server. Attempt to upload '{aFile.Name}' file to '{aAgencyConfig.SFtpHost}' server {(!isLogFile ? $"for agency '{aAgencyConfig.Code}' " : string.Empty)}failed.");
+            Logs.Emit(SftpEventId.ConnectionError, $"'{aAgencyConfig.SFtpUsername}' client {(!isLogFile ? $"for agency '{aAgencyConfig.Code}' " : string.Empty)}not connected to '{aAgencyConfig.SFtpHost}' server. Attempt to upload '{aFile.Name}' file to '{aAgencyConfig.SFtpHost}' server {(!isLogFile ? $"for agency '{aAgencyConfig.Code}' " : string.Empty)}failed.");
             return false;
         }
 
@@ -430,20 +430,20 @@ namespace Common.sftp.connector
 
                     if (sftp == null || !sftp.IsConnected)
                     {
-                        Logs.LogWarning(1030, $"Existing SFTP connection to '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}' was lost or closed. Trying to open new SFTP connection.");
+                        Logs.LogWarning(SftpEventId.ReconnectionAttempt, $"Existing SFTP connection to '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}' was lost or closed. Trying to open new SFTP connection.");
                         if (Connect(aAgencyConfig))
                         {
-                            Logs.LogInfo(1001, $"A new SFTP connection to '{aAgencyConfig.SFtpHost}' server was successfully opened for agency '{aAgencyConfig.Code}'.");
+                            Logs.LogInfo(SftpEventId.ConnectionEstablished, $"A new SFTP connection to '{aAgencyConfig.SFtpHost}' server was successfully opened for agency '{aAgencyConfig.Code}'.");
                         }
                         sftp = Sftp[aAgencyConfig.Code];
                     }
                 }
                 else
                 {
-                    Logs.LogInfo(1000, $"Trying to open new SFTP connection to '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
+                    Logs.LogInfo(SftpEventId.ConnectionAttempt, $"Trying to open new SFTP connection to '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
                     if (Connect(aAgencyConfig))
                     {
-                        Logs.LogInfo(1001, $"A new SFTP connection to '{aAgencyConfig.SFtpHost}' server was successfully opened for agency '{aAgencyConfig.Code}'.");
+                        Logs.LogInfo(SftpEventId.ConnectionEstablished, $"A new SFTP connection to '{aAgencyConfig.SFtpHost}' server was successfully opened for agency '{aAgencyConfig.Code}'.");
                     }
                     sftp = Sftp[aAgencyConfig.Code];
                 }
@@ -456,24 +456,24 @@ namespace Common.sftp.connector
                     {
                         try
                         {
-                            Logs.LogInfo(2010, $"Deleting '{name}' file from '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
+                            Logs.LogInfo(SftpEventId.FileDeleteStarted, $"Deleting '{name}' file from '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
                             sftp.DeleteFile($"{path}/{name}");
-                            Logs.LogInfo(2011, $"'{name}' file deleted successfully from '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
+                            Logs.LogInfo(SftpEventId.FileDeleteCompleted, $"'{name}' file deleted successfully from '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
                         }
                         catch (Exception ex)
                         {
-                            Logs.Emit(2013, ex, $"Error while deleting '{name}' file from '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
+                            Logs.Emit(SftpEventId.FileDeleteError, ex, $"Error while deleting '{name}' file from '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
                         }
                     }
                 }
                 else
                 {
-                    Logs.Emit(1022, $"'{aAgencyConfig.SFtpUsername}' client for agency '{aAgencyConfig.Code}' not connected to '{aAgencyConfig.SFtpHost}' server.");
+                    Logs.Emit(SftpEventId.ConnectionError, $"'{aAgencyConfig.SFtpUsername}' client for agency '{aAgencyConfig.Code}' not connected to '{aAgencyConfig.SFtpHost}' server.");
                 }
             }
             catch (Exception ex)
             {
-                Logs.Emit(2013, ex, $"Error while deleting files from '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
+                Logs.Emit(SftpEventId.FileDeleteError, ex, $"Error while deleting files from '{aAgencyConfig.SFtpHost}' server for agency '{aAgencyConfig.Code}'.");
             }
         }
 
@@ -535,7 +535,7 @@ namespace Common.sftp.connector
                         // Size limit to prevent excessive uploads: 100MB
                         if (totalBytes > 100 * 1024 * 1024)
                         {
-                            Logs.LogWarning(2004, "Log file truncated at 100MB for upload");
+                            Logs.LogWarning(SftpEventId.LargeFile, "Log file truncated at 100MB for upload");
                             break;
                         }
                     }
@@ -545,7 +545,7 @@ namespace Common.sftp.connector
             }
             catch (Exception ex)
             {
-                Logs.Emit(2070, ex, "Error copying log file");
+                Logs.Emit(SftpEventId.FileCopyError, ex, "Error copying log file");
                 return false;
             }
         }
