@@ -653,7 +653,7 @@ namespace ELBETIA.sftp.connector
                 {
                     // A failure in service handling is logged and does not stop the wizard from
                     // closing.
-                    Logs.Emit(5040, ex, false);
+                    Logs.Emit(SftpEventId.ServiceStartError, ex, false);
                 }
             }
             // This must be set before Close, so FormClosing does not ask about losing changes.
@@ -753,7 +753,7 @@ namespace ELBETIA.sftp.connector
             }
             catch (Exception ex)
             {
-                Logs.Emit(5041, ex, false);
+                Logs.Emit(SftpEventId.ServiceStopError, ex, false);
             }
         }
 
@@ -781,7 +781,7 @@ namespace ELBETIA.sftp.connector
             }
             catch (Exception ex)
             {
-                Logs.Emit(5040, ex, false);
+                Logs.Emit(SftpEventId.ServiceStartError, ex, false);
             }
         }
         /// <summary>
