@@ -55,7 +55,7 @@ namespace WinSrv.sftp.connector.Service
             }
             catch (Exception exception)
             {
-                Logs.Emit(5002, exception, $"Error while reading the state file '{fPath}'.");
+                Logs.Emit(SftpEventId.ConfigurationLoadError, exception, $"Error while reading the state file '{fPath}'.");
                 state.Clear();
             }
             return state;
@@ -75,7 +75,7 @@ namespace WinSrv.sftp.connector.Service
             }
             catch (Exception exception)
             {
-                Logs.Emit(5003, exception, $"Error while writing the state file '{fPath}'.");
+                Logs.Emit(SftpEventId.ConfigurationSaveError, exception, $"Error while writing the state file '{fPath}'.");
             }
         }
     }

@@ -63,14 +63,14 @@ namespace WinSrv.sftp.connector.Service
 		    {
                 if (!Directory.Exists(Configuration.Ini.LogsPath))
                 {
-                    Logs.LogWarning(6130, $"Logs folder '{Configuration.Ini.LogsPath}' does not exist. Trying to create the logs folder.");
+                    Logs.LogWarning(SftpEventId.FolderDoesNotExist, $"Logs folder '{Configuration.Ini.LogsPath}' does not exist. Trying to create the logs folder.");
                     Directory.CreateDirectory(Configuration.Ini.LogsPath);
-                    Logs.LogInfo(6132, $"'{Configuration.Ini.LogsPath}' folder created successfully.");
+                    Logs.LogInfo(SftpEventId.FolderCreated, $"'{Configuration.Ini.LogsPath}' folder created successfully.");
                 }
             }
 		    catch (Exception ex)
 		    {
-                Logs.Emit(6131, ex, $"Error while trying to create the logs folder '{Configuration.Ini.LogsPath}'.");
+                Logs.Emit(SftpEventId.FolderCreationError, ex, $"Error while trying to create the logs folder '{Configuration.Ini.LogsPath}'.");
             }
 
             LogsSyncDirectory = new DirectoryService();
@@ -80,14 +80,14 @@ namespace WinSrv.sftp.connector.Service
 		    {
                 if (!Directory.Exists(Configuration.Ini.LogsSyncTempFolder))
                 {
-                    Logs.LogWarning(6130, $"Logs sync folder '{Configuration.Ini.LogsSyncTempFolder}' does not exist. Trying to create the logs sync folder.");
+                    Logs.LogWarning(SftpEventId.FolderDoesNotExist, $"Logs sync folder '{Configuration.Ini.LogsSyncTempFolder}' does not exist. Trying to create the logs sync folder.");
                     Directory.CreateDirectory(Configuration.Ini.LogsSyncTempFolder);
-                    Logs.LogInfo(6132, $"'{Configuration.Ini.LogsSyncTempFolder}' folder created successfully.");
+                    Logs.LogInfo(SftpEventId.FolderCreated, $"'{Configuration.Ini.LogsSyncTempFolder}' folder created successfully.");
                 }
             }
 		    catch (Exception ex)
 		    {
-                Logs.Emit(6131, ex, $"Error while trying to create the logs sync folder '{Configuration.Ini.LogsSyncTempFolder}'.");
+                Logs.Emit(SftpEventId.FolderCreationError, ex, $"Error while trying to create the logs sync folder '{Configuration.Ini.LogsSyncTempFolder}'.");
             }
 
             AgencyConfiguration LogConfig = new AgencyConfiguration
@@ -293,7 +293,7 @@ namespace WinSrv.sftp.connector.Service
                                     catch (Exception exception)
                                     {
                                         LogFile.TimeUtcNextRetry = utcNow.AddSeconds(ServiceConfig.RetryTimeout(++LogFile.RetryIndex));
-                                        Logs.Emit(2003, exception, $"Error processing {LogFile.LocalFileInfo.FullName} log file.");
+                                        Logs.Emit(SftpEventId.FileUploadError, exception, $"Error processing {LogFile.LocalFileInfo.FullName} log file.");
                                     }
                                 }
 
@@ -332,7 +332,7 @@ namespace WinSrv.sftp.connector.Service
                             {
                                 foreach (SftpFile LogFile in OldLogFiles)
                                 {
-                                    Logs.LogWarning(8100, $"'{LogFile.LocalFileInfo.FullName}' log file was removed from the upload queue because it exceeded one day in the queue.");
+                                    Logs.LogWarning(SftpEventId.Warning, $"'{LogFile.LocalFileInfo.FullName}' log file was removed from the upload queue because it exceeded one day in the queue.");
                                 }
                                 LogsToUpload.RemoveAll(f => f.EnqueueTimeUtc <= yesterdayUtc);
                             }
@@ -352,7 +352,7 @@ namespace WinSrv.sftp.connector.Service
                 }
                 catch (Exception exception)
                 {
-                    Logs.Emit(2062, exception, $"Error processing log files for upload to sFTP servers.");
+                    Logs.Emit(SftpEventId.TransferError, exception, $"Error processing log files for upload to sFTP servers.");
                 }
 
                 // State is persisted outside the directory lock and also after a failed pass, so
@@ -460,7 +460,7 @@ namespace WinSrv.sftp.connector.Service
                                             PreviousFile.EnqueueTimeUtc = DateTime.UtcNow;
                                             PreviousFile.RetryIndex = -1;
                                             PreviousFile.TimeUtcNextRetry = DateTime.UtcNow.AddSeconds(ServiceConfig.RetryTimeout(0));
-                                            Logs.LogInfo(8200, $"The currently queued file '{PreviousFile.LocalFileInfo.FullName}' from agency '{PreviousFile.Agency.Code}' has been modified since the last round of processing. Its upload parameters will be reset as a new file.");
+                                            Logs.LogInfo(SftpEventId.Information, $"The currently queued file '{PreviousFile.LocalFileInfo.FullName}' from agency '{PreviousFile.Agency.Code}' has been modified since the last round of processing. Its upload parameters will be reset as a new file.");
                                         }
                                     }
                                 }
@@ -547,7 +547,7 @@ namespace WinSrv.sftp.connector.Service
                                         }
                                         else
                                         {
-                                            Logs.LogWarning(8100, $"'{File.LocalFileInfo.FullName}' file from agency '{File.Agency.Code}' was removed from the upload queue because it does not exist anymore in the input folder.");
+                                            Logs.LogWarning(SftpEventId.Warning, $"'{File.LocalFileInfo.FullName}' file from agency '{File.Agency.Code}' was removed from the upload queue because it does not exist anymore in the input folder.");
                                             File.RemoveFromQueue = true;
                                             if (RemoveKnownFingerprint(File.Agency.Code, File.LocalFileInfo.FullName))
                                             {
@@ -558,7 +558,7 @@ namespace WinSrv.sftp.connector.Service
                                     catch (Exception exception)
                                     {
                                         File.TimeUtcNextRetry = utcNow.AddSeconds(ServiceConfig.RetryTimeout(++File.RetryIndex));
-                                        Logs.Emit(2003, exception, $"Error processing {File.LocalFileInfo.FullName} file for agency '{File.Agency.Code}'.");
+                                        Logs.Emit(SftpEventId.FileUploadError, exception, $"Error processing {File.LocalFileInfo.FullName} file for agency '{File.Agency.Code}'.");
                                     }
                                 }
 
@@ -583,7 +583,7 @@ namespace WinSrv.sftp.connector.Service
                                         {
                                             IsStateChanged = true;
                                         }
-                                        Logs.LogInfo(8200, $"'{File.LocalFileInfo.FullName}' file from agency '{File.Agency.Code}' changed just after upload and will be re-queued for processing. Its upload parameters will be reset as a new file.");
+                                        Logs.LogInfo(SftpEventId.Information, $"'{File.LocalFileInfo.FullName}' file from agency '{File.Agency.Code}' changed just after upload and will be re-queued for processing. Its upload parameters will be reset as a new file.");
                                         continue;
                                     }
 
@@ -614,7 +614,7 @@ namespace WinSrv.sftp.connector.Service
                             {
                                 foreach (SftpFile File in OldFiles)
                                 {
-                                    Logs.LogWarning(8100, $"'{File.LocalFileInfo.FullName}' file from agency '{File.Agency.Code}' was removed from the upload queue because it exceeded one day in the queue.");
+                                    Logs.LogWarning(SftpEventId.Warning, $"'{File.LocalFileInfo.FullName}' file from agency '{File.Agency.Code}' was removed from the upload queue because it exceeded one day in the queue.");
                                 }
                                 FilesToUpload.RemoveAll(f => f.EnqueueTimeUtc <= yesterdayUtc);
                             }
@@ -625,7 +625,7 @@ namespace WinSrv.sftp.connector.Service
                 }
                 catch (Exception exception)
                 {
-                    Logs.Emit(2062, exception, $"Error processing files for upload to sFTP servers.");
+                    Logs.Emit(SftpEventId.TransferError, exception, $"Error processing files for upload to sFTP servers.");
                 }
 
                 if (IsStateChanged)
@@ -686,7 +686,7 @@ namespace WinSrv.sftp.connector.Service
                 }
                 catch (Exception exception)
                 {
-                    Logs.Emit(3050, exception, $"Error bootstrapping known-files cache from '{aFolder}' folder.");
+                    Logs.Emit(SftpEventId.RemoteFileListError, exception, $"Error bootstrapping known-files cache from '{aFolder}' folder.");
                 }
                 // The bucket is stored even when empty, so a later start does not seed again and
                 // treat old files as already uploaded.
@@ -799,7 +799,7 @@ namespace WinSrv.sftp.connector.Service
                     case FileFingerprint.ChangeVerdict.Unknown:
                         // A file that cannot be fingerprinted is neither queued nor recorded, so
                         // the next scan tries it again.
-                        Logs.LogWarning(6012, $"Could not fingerprint '{file.FullName}' for agency '{aCode}'. Skipping change detection for this file until the next scan.");
+                        Logs.LogWarning(SftpEventId.LocalFileLocked, $"Could not fingerprint '{file.FullName}' for agency '{aCode}'. Skipping change detection for this file until the next scan.");
                         break;
                 }
             }
@@ -1141,7 +1141,7 @@ namespace WinSrv.sftp.connector.Service
             }
             catch (Exception exception)
             {
-                Logs.Emit(5002, exception);
+                Logs.Emit(SftpEventId.ConfigurationLoadError, exception);
             }
 			// Null is also reached when reading the registry throws, and callers then treat the
 			// agency as new and start from the current time.
@@ -1155,12 +1155,12 @@ namespace WinSrv.sftp.connector.Service
             }
             catch (Exception exception)
             {
-                Logs.Emit(5003, exception);
+                Logs.Emit(SftpEventId.ConfigurationSaveError, exception);
             }
         }
         public bool Start(HostControl hostControl)
         {
-            Logs.LogInfo(7010, $"{nameof(WinService)} v{Assembly.GetExecutingAssembly().GetName().Version} - " + $"Start command received.");
+            Logs.LogInfo(SftpEventId.ServiceStarted, $"{nameof(WinService)} v{Assembly.GetExecutingAssembly().GetName().Version} - " + $"Start command received.");
             // The flag is set before the timers start so the first tick does not see it as stopped
             // and return.
             lock (this)
@@ -1177,7 +1177,7 @@ namespace WinSrv.sftp.connector.Service
 
         public bool Stop(HostControl hostControl)
         {
-            Logs.LogInfo(7011, $"{nameof(WinService)} v{Assembly.GetExecutingAssembly().GetName().Version} - " + $"Stop command received.");
+            Logs.LogInfo(SftpEventId.ServiceStopped, $"{nameof(WinService)} v{Assembly.GetExecutingAssembly().GetName().Version} - " + $"Stop command received.");
             // The timers are stopped before the flag is cleared. A pass already running finishes
             // and then skips its restart because the flag is false.
             UploadTimer.Stop();
@@ -1190,7 +1190,7 @@ namespace WinSrv.sftp.connector.Service
         }
         public bool Pause(HostControl hostControl)
         {
-            Logs.LogInfo(7012, $"{nameof(WinService)} v{Assembly.GetExecutingAssembly().GetName().Version} - " + $"Pause command received.");
+            Logs.LogInfo(SftpEventId.ServicePaused, $"{nameof(WinService)} v{Assembly.GetExecutingAssembly().GetName().Version} - " + $"Pause command received.");
             UploadTimer.Stop();
             LogsSyncTimer.Stop();
             lock (this)
@@ -1202,7 +1202,7 @@ namespace WinSrv.sftp.connector.Service
 
         public bool Continue(HostControl hostControl)
         {
-            Logs.LogInfo(7013, $"{nameof(WinService)} v{Assembly.GetExecutingAssembly().GetName().Version} - " + $"Continue command received.");
+            Logs.LogInfo(SftpEventId.ServiceResumed, $"{nameof(WinService)} v{Assembly.GetExecutingAssembly().GetName().Version} - " + $"Continue command received.");
             lock (this)
             {
                 IsServiceRunning = true;
@@ -1217,7 +1217,7 @@ namespace WinSrv.sftp.connector.Service
 
         public bool Shutdown(HostControl hostControl)
         {
-            Logs.LogInfo(7014, $"{nameof(WinService)} v{Assembly.GetExecutingAssembly().GetName().Version} - " + $"Shutdown command received.");
+            Logs.LogInfo(SftpEventId.ServiceShutdownInitiated, $"{nameof(WinService)} v{Assembly.GetExecutingAssembly().GetName().Version} - " + $"Shutdown command received.");
             UploadTimer.Stop();
             LogsSyncTimer.Stop();
             lock (this)
