@@ -48,10 +48,10 @@ namespace Common.sftp.connector
                 {
                     char _CurrentChar = aText[_Index];
                     int _Remainder = _CurrentChar % 17;
-                    int _Divident = _CurrentChar / 17;
+                    int _Quotient = _CurrentChar / 17;
 
                     _StringBuilder.Append(fEncipherRow[_Remainder]);
-                    _StringBuilder.Append(fEncipherCol[_Divident]);
+                    _StringBuilder.Append(fEncipherCol[_Quotient]);
                 }
 
                 return _StringBuilder.ToString();
@@ -79,9 +79,9 @@ namespace Common.sftp.connector
                     int _RowIndex = fEncipherRow.IndexOf(_PreviousChar);
                     // A letter not found gives -1 from IndexOf, which yields a wrong character
                     // instead of an error.
-                    int _ColIndex = (fEncipherCol.IndexOf(_CurrentChar) * 17) + _RowIndex;
+                    int _CharCode = (fEncipherCol.IndexOf(_CurrentChar) * 17) + _RowIndex;
 
-                    _StringBuilder.Append((Char)_ColIndex);
+                    _StringBuilder.Append((Char)_CharCode);
                 }
 
                 return _StringBuilder.ToString();
