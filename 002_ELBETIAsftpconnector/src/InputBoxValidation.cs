@@ -1,7 +1,8 @@
 namespace ELBETIA.sftp.connector
 {
     /// <summary>
-    /// Takes an error message string and returns a string.
+    /// Takes the text typed in the input box and returns the error message to show, empty when the
+    /// text is accepted.
     /// </summary>
-    public delegate string InputBoxValidation(string errorMessage);
+    public delegate string InputBoxValidation(string value);
 }
