@@ -64,26 +64,26 @@ namespace ELBETIA.sftp.connector
             // any settings are read.
             if (commandLineArgs != null && commandLineArgs.Any((string arg) => "/after-install".Equals(arg.ToLower())))
             {
-                string text = string.Empty;
-                List<Process> list = Process.GetProcessesByName("msiexec").ToList();
-                foreach (Process item in list)
+                string launcherPath = string.Empty;
+                List<Process> installers = Process.GetProcessesByName("msiexec").ToList();
+                foreach (Process installer in installers)
                 {
                     // Only installer processes whose main window title starts with this prefix are
                     // used. If several match, the last one wins.
-                    if (item.MainWindowTitle != null && item.MainWindowTitle.StartsWith("Harborline - SFTP Connector"))
+                    if (installer.MainWindowTitle != null && installer.MainWindowTitle.StartsWith("Harborline - SFTP Connector"))
                     {
-                        text = item.Parent().MainModule.FileName;
+                        launcherPath = installer.Parent().MainModule.FileName;
                         // A launcher under the Windows folder is ignored, so no Configuration.ini
                         // is taken from a system directory.
-                        if (text.ToLower().Contains("c:\\windows"))
+                        if (launcherPath.ToLower().Contains("c:\\windows"))
                         {
-                            text = string.Empty;
+                            launcherPath = string.Empty;
                         }
                     }
                 }
-                if (!string.IsNullOrEmpty(text))
+                if (!string.IsNullOrEmpty(launcherPath))
                 {
-                    string path = Path.Combine(Path.GetDirectoryName(text), "Configuration.ini");
+                    string path = Path.Combine(Path.GetDirectoryName(launcherPath), "Configuration.ini");
                     if (File.Exists(path))
                     {
                         // The target is the executable path with an .ini extension. This is the
@@ -127,10 +127,10 @@ namespace ELBETIA.sftp.connector
             SetSFtpPageValues(CurrentAgencyIndex);
             SetDeleteButtonState();
             // A missing sync frequency defaults to 10 seconds, which splits into 0 h, 0 min, 10 s.
-            Tuple<int, int, int> tuple = SecondsToTime(Program.Config.SyncFrequency ?? 10);
-            numSFtpSyncFreq_Hours.Value = tuple.Item1;
-            numSFtpSyncFreq_Minutes.Value = tuple.Item2;
-            numSFtpSyncFreq_Seconds.Value = tuple.Item3;
+            Tuple<int, int, int> syncFrequency = SecondsToTime(Program.Config.SyncFrequency ?? 10);
+            numSFtpSyncFreq_Hours.Value = syncFrequency.Item1;
+            numSFtpSyncFreq_Minutes.Value = syncFrequency.Item2;
+            numSFtpSyncFreq_Seconds.Value = syncFrequency.Item3;
             chkbLogsEnabled.Checked = Program.Config.LogsEnabled;
             chkbWinEventLogsEnabled.Enabled = chkbLogsEnabled.Checked;
             chkbWinEventLogsEnabled.Checked = Program.Config.LogsEventLogEnabled;
@@ -157,11 +157,11 @@ namespace ELBETIA.sftp.connector
             lblLogsSFtpSyncFreq.Enabled = chkbLogsEnabled.Checked && chkbLogSyncEnabled.Checked;
             // The logs sync frequency defaults to 300 s, shown as 0 h 5 min. This page has no
             // seconds field, so any seconds part is dropped.
-            Tuple<int, int, int> tuple2 = SecondsToTime(Program.Config.LogsSyncFrequency ?? 300);
+            Tuple<int, int, int> logsSyncFrequency = SecondsToTime(Program.Config.LogsSyncFrequency ?? 300);
             numLogsSFtpSyncFreq_Hours.Enabled = lblLogsSFtpSyncFreq.Enabled;
-            numLogsSFtpSyncFreq_Hours.Value = tuple2.Item1;
+            numLogsSFtpSyncFreq_Hours.Value = logsSyncFrequency.Item1;
             numLogsSFtpSyncFreq_Minutes.Enabled = lblLogsSFtpSyncFreq.Enabled;
-            numLogsSFtpSyncFreq_Minutes.Value = tuple2.Item2;
+            numLogsSFtpSyncFreq_Minutes.Value = logsSyncFrequency.Item2;
             lblLogsSyncSFtpServer.Enabled = lblLogsSFtpSyncFreq.Enabled;
             lblLogsSyncSFtpHost.Enabled = lblLogsSyncSFtpServer.Enabled;
             txtLogsSyncSFtpHost.Enabled = lblLogsSyncSFtpHost.Enabled;
@@ -429,14 +429,14 @@ namespace ELBETIA.sftp.connector
                     {
                         if (chkbAppLogsEnabled.Checked || chkbErrorLogsEnabled.Checked)
                         {
-                            TestDirectoryResult testDirectoryResult2 = new DirectoryService().TestDirectory(txtLocalLogsFolder.Text, reqWriteAccess: true);
-                            if (testDirectoryResult2 == TestDirectoryResult.Error)
+                            TestDirectoryResult testDirectoryResult = new DirectoryService().TestDirectory(txtLocalLogsFolder.Text, reqWriteAccess: true);
+                            if (testDirectoryResult == TestDirectoryResult.Error)
                             {
                                 lblMessage.Text = "Local logs folder seems to have an issue. Please, go back to enter a valid path and review folder does exist and access is granted.";
                                 SFtpWizard.FinishButtonEnabled = false;
                                 return;
                             }
-                            if (testDirectoryResult2 == TestDirectoryResult.ReadOnly)
+                            if (testDirectoryResult == TestDirectoryResult.ReadOnly)
                             {
                                 lblMessage.Text = "Local logs folder seems to be read-only. Please, go back to enter a valid path and review folder does exist and access is granted.";
                                 SFtpWizard.FinishButtonEnabled = false;
@@ -492,7 +492,7 @@ namespace ELBETIA.sftp.connector
         {
             if (SFtpWizard.CurrentPage == wpAgencies)
             {
-                bool flag = true;
+                bool passed = true;
                 // The visible agency is saved first, so the test uses what is on screen.
                 SaveAgencyConfig(CurrentAgencyIndex);
                 foreach (AgencyConfiguration agency in Program.Config.Agencies)
@@ -500,7 +500,7 @@ namespace ELBETIA.sftp.connector
                     if (!new SftpService().TestConnection(agency))
                     {
                         MessageBox.Show(this, "SFTP access information or credentials provided for agency '" + agency.Code + "' seems to have an issue. Please, review this configuration and review your network", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                        flag = false;
+                        passed = false;
                         break;
                     }
                     // This test uses only the stored MoveProcessedFiles value. The page-change
@@ -509,13 +509,13 @@ namespace ELBETIA.sftp.connector
                     if (testDirectoryResult == TestDirectoryResult.Error)
                     {
                         MessageBox.Show(this, "CAD input folder for agency '" + agency.Code + "' seems to have an issue. Please, enter a valid path and review folder does exist and access is granted", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                        flag = false;
+                        passed = false;
                         break;
                     }
                     if (testDirectoryResult == TestDirectoryResult.ReadOnly)
                     {
                         MessageBox.Show(this, "CAD input folder for agency '" + agency.Code + "' seems to be read-only. Please, enter a valid path and review folder does exist and access is granted", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                        flag = false;
+                        passed = false;
                         break;
                     }
                     if (agency.MoveProcessedFiles)
@@ -524,18 +524,18 @@ namespace ELBETIA.sftp.connector
                         if (testDirectoryResult == TestDirectoryResult.Error)
                         {
                             MessageBox.Show(this, "The Archive folder for '" + agency.Code + "' seems to have an issue. Please, enter a valid path and review folder does exist and access is granted", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                            flag = false;
+                            passed = false;
                             break;
                         }
                         if (testDirectoryResult == TestDirectoryResult.ReadOnly)
                         {
                             MessageBox.Show(this, "The Archive folder for '" + agency.Code + "' seems to be read-only. Please, enter a valid path and review folder does exist and access is granted", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                            flag = false;
+                            passed = false;
                             break;
                         }
                     }
                 }
-                if (flag)
+                if (passed)
                 {
                     MessageBox.Show(this, "The agencies configuration looks good.", "Test sucessfully", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     CheckedPages |= WizardPages.AgenciesConfig;
@@ -543,32 +543,32 @@ namespace ELBETIA.sftp.connector
             }
             else if (SFtpWizard.CurrentPage == wpAdditionalSettings)
             {
-                bool flag2 = true;
+                bool passed = true;
                 if (chkbLogsEnabled.Checked)
                 {
                     if (chkbAppLogsEnabled.Checked || chkbErrorLogsEnabled.Checked)
                     {
-                        TestDirectoryResult testDirectoryResult2 = new DirectoryService().TestDirectory(txtLocalLogsFolder.Text, reqWriteAccess: true);
-                        if (testDirectoryResult2 == TestDirectoryResult.Error)
+                        TestDirectoryResult testDirectoryResult = new DirectoryService().TestDirectory(txtLocalLogsFolder.Text, reqWriteAccess: true);
+                        if (testDirectoryResult == TestDirectoryResult.Error)
                         {
                             MessageBox.Show(this, "Local logs folder seems to have an issue. Please, enter a valid path and review folder does exist and access is granted", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                            flag2 = false;
+                            passed = false;
                         }
-                        else if (testDirectoryResult2 == TestDirectoryResult.ReadOnly)
+                        else if (testDirectoryResult == TestDirectoryResult.ReadOnly)
                         {
                             MessageBox.Show(this, "Local logs folder seems to be read-only. Please, enter a valid path and review folder does exist and access is granted", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                            flag2 = false;
+                            passed = false;
                         }
                     }
                     // The SFTP test runs only if the local folder test passed, so only one failure
                     // message is shown.
-                    if (flag2 && chkbLogSyncEnabled.Checked && ((cbLogsSyncSFtpLogonType.SelectedIndex == 0 && !new SftpService().TestConnection_LogonNormal(txtLogsSyncSFtpHost.Text.Trim(), Convert.ToInt32(numLogsSyncSFtpPort.Value), txtLogsSyncSFtpUsername.Text.Trim(), new CryptoService().EncryptPassword(txtLogsSyncSFtpAccess.Text), txtLogsSyncSFtpRemoteFolder.Text.Trim(), null)) || (cbLogsSyncSFtpLogonType.SelectedIndex == 1 && !new SftpService().TestConnection_LogonPrivateKey(txtLogsSyncSFtpHost.Text.Trim(), Convert.ToInt32(numLogsSyncSFtpPort.Value), txtLogsSyncSFtpUsername.Text.Trim(), new CryptoService().EncryptPassword(txtLogsSyncSFtpAccess.Text), txtLogsSyncSFtpRemoteFolder.Text.Trim(), null))))
+                    if (passed && chkbLogSyncEnabled.Checked && ((cbLogsSyncSFtpLogonType.SelectedIndex == 0 && !new SftpService().TestConnection_LogonNormal(txtLogsSyncSFtpHost.Text.Trim(), Convert.ToInt32(numLogsSyncSFtpPort.Value), txtLogsSyncSFtpUsername.Text.Trim(), new CryptoService().EncryptPassword(txtLogsSyncSFtpAccess.Text), txtLogsSyncSFtpRemoteFolder.Text.Trim(), null)) || (cbLogsSyncSFtpLogonType.SelectedIndex == 1 && !new SftpService().TestConnection_LogonPrivateKey(txtLogsSyncSFtpHost.Text.Trim(), Convert.ToInt32(numLogsSyncSFtpPort.Value), txtLogsSyncSFtpUsername.Text.Trim(), new CryptoService().EncryptPassword(txtLogsSyncSFtpAccess.Text), txtLogsSyncSFtpRemoteFolder.Text.Trim(), null))))
                     {
                         MessageBox.Show(this, "SFTP access information or credentials provided for Logs Sync seems to have an issue. Please, review this configuration and review your network", "Test failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                        flag2 = false;
+                        passed = false;
                     }
                 }
-                if (flag2)
+                if (passed)
                 {
                     MessageBox.Show(this, "Logs Sync settings look good.", "Test sucessfully", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     CheckedPages |= WizardPages.AdditionalSettings;
@@ -635,8 +635,8 @@ namespace ELBETIA.sftp.connector
                 Program.ReloadConfig();
                 try
                 {
-                    ServiceController serviceController2 = ServiceController.GetServices().FirstOrDefault((ServiceController s) => s.ServiceName == "WinSrv.sftp.connector");
-                    if (serviceController2 == null)
+                    ServiceController serviceController = ServiceController.GetServices().FirstOrDefault((ServiceController s) => s.ServiceName == "WinSrv.sftp.connector");
+                    if (serviceController == null)
                     {
                         // If the service is not registered yet, the service executable is launched
                         // with "install". Otherwise the service is restarted so it picks up the
@@ -645,8 +645,8 @@ namespace ELBETIA.sftp.connector
                     }
                     else
                     {
-                        StopServiceAndWait(serviceController2);
-                        StartServiceAndWait(serviceController2);
+                        StopServiceAndWait(serviceController);
+                        StartServiceAndWait(serviceController);
                     }
                 }
                 catch (Exception ex)
@@ -827,15 +827,15 @@ namespace ELBETIA.sftp.connector
 
         private void ButtonAdd_Click(object sender, EventArgs e)
         {
-            string text = string.Empty;
+            string code = string.Empty;
             // The validator rejects an empty code and any code already used, compared
             // case-insensitively.
-            if (InputBox.Show("Enter the code / name for the new agency", "Code / name:", ref text, AgencyCode_Validation) == DialogResult.OK)
+            if (InputBox.Show("Enter the code / name for the new agency", "Code / name:", ref code, AgencyCode_Validation) == DialogResult.OK)
             {
                 SaveAgencyConfig(CurrentAgencyIndex);
                 Program.Config.Agencies.Add(new AgencyConfiguration
                 {
-                    Code = text
+                    Code = code
                 });
                 // The new agency is appended, so its index is the last one. The list box entry is
                 // added at the same position, which keeps both lists aligned by index.
@@ -857,14 +857,14 @@ namespace ELBETIA.sftp.connector
                 // The page is saved before the dialog, so the reload below does not discard
                 // unsaved edits.
                 SaveAgencyConfig(CurrentAgencyIndex);
-                string text = Program.Config.Agencies[CurrentAgencyIndex].Code;
+                string code = Program.Config.Agencies[CurrentAgencyIndex].Code;
                 // Keeping the current code unchanged still fails validation as "in use", because
                 // the current agency is in the list being checked.
-                if (InputBox.Show("Enter the new code / name for the agency", "Code / name:", ref text, AgencyCode_Validation) == DialogResult.OK)
+                if (InputBox.Show("Enter the new code / name for the agency", "Code / name:", ref code, AgencyCode_Validation) == DialogResult.OK)
                 {
-                    Program.Config.Agencies[CurrentAgencyIndex].Code = text;
+                    Program.Config.Agencies[CurrentAgencyIndex].Code = code;
                     IsInitConfig = true;
-                    lbAgencies.Items[CurrentAgencyIndex] = text;
+                    lbAgencies.Items[CurrentAgencyIndex] = code;
                     IsInitConfig = false;
                     SetSFtpPageValues(CurrentAgencyIndex);
                 }
