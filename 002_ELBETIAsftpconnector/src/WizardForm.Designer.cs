@@ -127,7 +127,7 @@ namespace ELBETIA.sftp.connector
 
             SFtpWizard.BackButtonEnabled = true;
             SFtpWizard.BackButtonText = "< Back";
-            SFtpWizard.ButtonLayout = (ButtonLayoutKind)1;
+            SFtpWizard.ButtonLayout = ButtonLayoutKind.CancelLeft;
             SFtpWizard.ButtonsVisible = true;
             SFtpWizard.CancelButtonText = "&Cancel";
             SFtpWizard.Controls.Add(wpAdditionalSettings);
