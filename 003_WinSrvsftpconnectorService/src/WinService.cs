@@ -49,8 +49,7 @@ namespace WinSrv.sftp.connector.Service
                 }
                 else
                 {
-                    DateTime InitialUpdateDateUtc = DateTime.UtcNow;
-                    LastUpdateDateUtc.Add(Config.Code, InitialUpdateDateUtc);
+                    LastUpdateDateUtc.Add(Config.Code, DateTime.UtcNow);
                     SaveLastUpdateDateUtc(Config.Code, LastUpdateDateUtc[Config.Code]);
                 }
 
@@ -112,8 +111,7 @@ namespace WinSrv.sftp.connector.Service
             }
             else
             {
-                DateTime InitialUpdateDateUtc = DateTime.UtcNow;
-                LastLogsSyncUpdateDateUtc = InitialUpdateDateUtc;
+                LastLogsSyncUpdateDateUtc = DateTime.UtcNow;
                 SaveLastUpdateDateUtc("SftpLogsSync", LastLogsSyncUpdateDateUtc);
             }
 
