@@ -491,7 +491,7 @@ namespace WinSrv.sftp.connector.Service
                                         // waiting 500 ms and then 1000 ms, in case the file is
                                         // briefly locked. After the third failure the cached
                                         // listing info is used instead.
-                                        for (int vio = 0; vio < 3; vio++)
+                                        for (int attempt = 0; attempt < 3; attempt++)
                                         {
                                             try
                                             {
@@ -501,9 +501,9 @@ namespace WinSrv.sftp.connector.Service
                                             }
                                             catch
                                             {
-                                                if (vio < 2)
+                                                if (attempt < 2)
                                                 {
-                                                    System.Threading.Thread.Sleep(500 * (vio + 1));
+                                                    System.Threading.Thread.Sleep(500 * (attempt + 1));
                                                     continue;
                                                 }
 
@@ -923,7 +923,7 @@ namespace WinSrv.sftp.connector.Service
             currentFileInfo = null;
             DateTime? currentLastWriteUtc = null;
 
-            for (int vio = 0; vio < 3; vio++)
+            for (int attempt = 0; attempt < 3; attempt++)
             {
                 try
                 {
@@ -932,9 +932,9 @@ namespace WinSrv.sftp.connector.Service
                 }
                 catch
                 {
-                    if (vio < 2)
+                    if (attempt < 2)
                     {
-                        System.Threading.Thread.Sleep(500 * (vio + 1));
+                        System.Threading.Thread.Sleep(500 * (attempt + 1));
                         continue;
                     }
 
